@@ -89,7 +89,7 @@ namespace Sistema_PostVenta
 			}
 
 			Application.DoEvents();
-			App_Excel = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Type.GetTypeFromProgID(Strings.Trim("excel.application")));
+			App_Excel = (Microsoft.Office.Interop.Excel.Application)Interaction.CreateObject(Strings.Trim("excel.application"));
 			try
 			{
 				Microsoft.Office.Interop.Excel.Workbook oWB;
