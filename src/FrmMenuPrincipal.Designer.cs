@@ -278,8 +278,8 @@ namespace Sistema_PostVenta
 				}
 				else if (Respuesta == rbGestionTodas.Checked)
 				{
-					FechaInicio = new DateTime(DateAndTime.Now.Year, 1, DateAndTime.Now.Day, 0, 0, 0);
-					FechaTermino = new DateTime(DateAndTime.Now.Year, 12, DateAndTime.Now.Day, 23, 59, 59);
+					FechaInicio = new DateTime(DateAndTime.Now.Year, 1, 1, 0, 0, 0);
+					FechaTermino = new DateTime(DateAndTime.Now.Year, 12, 31, 23, 59, 59);
 				}
 			}
 

@@ -24,7 +24,7 @@ namespace Sistema_PostVenta
             {
                 // The issue key is placed into the path unescaped, so it must already be a valid
                 // key.
-                string url = string.Format("https://soporte-erp.example/rest/api/3/issue/{0}/attachments", issueKey);
+                string url = string.Format("{0}/rest/api/3/issue/{1}/attachments", MdlVariables.urlJira, issueKey);
 
                 // Basic auth takes base64 of "email:token"; ASCII encoding turns non-ASCII
                 // characters into '?'.

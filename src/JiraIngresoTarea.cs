@@ -21,7 +21,7 @@ namespace Sistema_PostVenta
             using (HttpClient cliente = new HttpClient())
             {
                 // Creates an issue from a JSON body whose fields sit under "fields".
-                var url = "https://soporte-erp.example/rest/api/3/issue";
+                var url = MdlVariables.urlJira + "/rest/api/3/issue";
 
                 string tokenApiUsuario = Convert.ToBase64String(
                         System.Text.Encoding.ASCII.GetBytes(string.Format("{0}:{1}", correoJira, apiKeyJira))
