@@ -64,6 +64,9 @@ namespace DevComponents.DotNetBar
             }
             else if (!item.Visible && TabPages.Contains(item.Page))
             {
+                // Moves off the page first: removing the selected page fails under Mono.
+                if (base.SelectedTab == item.Page && TabPages.Count > 1)
+                    base.SelectedIndex = TabPages.IndexOf(item.Page) == 0 ? 1 : 0;
                 TabPages.Remove(item.Page);
             }
         }

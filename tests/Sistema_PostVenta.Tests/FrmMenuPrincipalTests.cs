@@ -150,6 +150,7 @@ public class FrmMenuPrincipalTests : IDisposable
         }
         Assert.Equal("Caso 1005", f.dgvCasosGestion.Rows[0].Cells[4].Value);
 
+        f.BtnGestionFiltrar.Focus();
         Manejador("LblCerrarGestion_Click", EventArgs.Empty);
         Assert.False(f.SuperTabItemCasosGestion.Visible);
     }
