@@ -18,7 +18,6 @@ import re
 import socketserver
 import sqlite3
 import struct
-import threading
 
 COLLATION = b'\x09\x04\xd0\x00\x34'
 EPOCH = datetime.datetime(1900, 1, 1)
@@ -252,7 +251,6 @@ class Session:
 
     def run(self, sql, params=None, current=None):
         """Runs a batch; returns a list of (columns, rows, rowcount)."""
-        results = []
         sql = strip_comments(sql)
         m = re.match(r'^\s*CREATE\s+PROC(?:EDURE)?\s+([\w.\[\]]+)\s*(.*?)\s+AS\s+(.*)$', sql, re.I | re.S)
         if m:
@@ -261,14 +259,14 @@ class Session:
             self.db.execute('INSERT OR REPLACE INTO _procedimientos VALUES (?, ?, ?)',
                             (m.group(1).split('.')[-1].strip('[]'), json.dumps(names), m.group(3).strip()))
             return [(None, None, -1)]
+        results = []
         for stmt in split_statements(sql):
             results.extend(self.statement(stmt, params or {}, current or self.name))
         return results
 
     def statement(self, stmt, params, current):
         m = re.match(r'^\s*(?:EXEC(?:UTE)?\s+)?([\w.\[\]]+)\s*(.*)$', stmt, re.I | re.S)
-        first = m.group(1).upper() if m else ''
-        if m and (re.match(r'^\s*EXEC', stmt, re.I) or first.split('.')[-1].strip('[]').startswith('SP_')):
+        if m and (re.match(r'^\s*EXEC', stmt, re.I) or m.group(1).split('.')[-1].strip('[]').upper().startswith('SP_')):
             positional, named = parse_arguments(m.group(2), params)
             return self.run_procedure(m.group(1), positional, named)
         m = re.match(r'^\s*CREATE\s+DATABASE\s+\[?(\w+)\]?\s*$', stmt, re.I)
@@ -280,7 +278,7 @@ class Session:
         if m:
             self.use(m.group(1))
             return [(None, None, -1)]
-        if re.match(r'^\s*SET\s+[A-Z_]+\s', stmt, re.I) and not re.match(r'^\s*SET\s+@', stmt, re.I):
+        if re.match(r'^\s*SET\s+[A-Z_]+\s', stmt, re.I):
             return [(None, None, -1)]
         try:
             cur = self.db.execute(translate(stmt, current), params)
