@@ -49,8 +49,7 @@ namespace Sistema_PostVenta
         {
             get
             {
-                Archivo = m_Ini_Proxy;
-                string Archivo_Config_ProxyRet = default;
+                string Archivo_Config_ProxyRet = m_Ini_Proxy;
                 return Archivo_Config_ProxyRet;
             }
 
@@ -64,8 +63,7 @@ namespace Sistema_PostVenta
         {
             get
             {
-                Archivo = m_Ini_Proxy;
-                string Archivo_Config_ProxyRet = default;
+                string Archivo_Config_ProxyRet = m_Ini_Proxy;
                 return Archivo_Config_ProxyRet;
             }
 

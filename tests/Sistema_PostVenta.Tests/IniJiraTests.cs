@@ -29,7 +29,10 @@ public class CIniClassTests
         var ini = new CIniClass { Archivo = "no-existe.ini", Archivo_Config_Proxy = segundo };
         Assert.Equal("proxy.local", ini.LeeIniProxy("Proxy", "Host"));
         Assert.Equal("", ini.LeeIni("Proxy", "Host"));
+        Assert.Equal(segundo, ini.Archivo_Config_Proxy);
         ini.Archivo_Config_Peldarex = segundo;
+        Assert.Equal(segundo, ini.Archivo_Config_Peldarex);
+        Assert.Equal("no-existe.ini", ini.Archivo);
         Assert.Equal("C:\\datos", ini.LeeIniPeldarex("Peldarex", "Ruta"));
         Assert.Equal("x", ini.LeeIniPeldarex("Peldarex", "Falta", "x"));
         File.Delete(segundo);
