@@ -234,8 +234,9 @@ namespace Sistema_PostVenta
             {
                 sql = " UPDATE conContactos ";
                 // The key fields codsuc and rutcte also appear in the WHERE, so this SET writes
-                // codsuc back to the value it already has; dircon is not updated here.
+                // codsuc back to the value it already has.
                 sql += " SET    codsuc = '" + Escapar(_codsuc) + "'";
+                sql += "       ,dircon = '" + Escapar(_dircon) + "'";
                 sql += "       ,nomcon = '" + Escapar(_nomcon) + "'";
                 sql += "       ,carcon = '" + Escapar(_carcon) + "'";
                 sql += "       ,emacon = '" + Escapar(_emacon) + "'";
@@ -286,11 +287,10 @@ namespace Sistema_PostVenta
                 sql += "         ,'" + Escapar(_faxcon1) + "'";
                 sql += "         ,'" + Escapar(_coment) + "'";
                 sql += "         ,'" + Escapar(_correodte) + "'";
-                // New rows always record ADMIN for both the creating and modifying user, whatever
-                // MdlVariables.login_id holds.
-                sql += "         , 'ADMIN' ";
+                // New rows record the logged-in user as both the creating and modifying user.
+                sql += "         ,'" + Escapar(MdlVariables.login_id) + "'";
                 sql += "         ,'" + System.DateTime.Today.ToShortDateString().ToString().Trim() + "'";
-                sql += "         , 'ADMIN' ";
+                sql += "         ,'" + Escapar(MdlVariables.login_id) + "'";
                 sql += "         ,'" + System.DateTime.Today.ToShortDateString().ToString().Trim() + "'";
                 sql += " )";
             }
@@ -328,10 +328,10 @@ namespace Sistema_PostVenta
             bool retorno = false;
             string sql;
 
-            // It removes every contact of the branch, because the filter has no codcon.
             sql = " DELETE ConContactos ";
             sql += " WHERE rutcte = " + Numero(_rutcte);
             sql += " AND   codsuc = " + Numero(_codsuc);
+            sql += " AND   codcon = " + Numero(_codcon);
             _bd.EjecutarSQL(sql);
             retorno = true;
 
@@ -391,8 +391,7 @@ namespace Sistema_PostVenta
 
             sql = " SELECT * FROM ConContactos ";
             sql += " WHERE rutcte = " + Numero(_rutcte);
-            // The 0 prefix turns an empty codsuc or codcon into 0, so the query stays valid;
-            // correodte is not loaded here.
+            // The 0 prefix turns an empty codsuc or codcon into 0, so the query stays valid.
             sql += " AND codsuc = 0" + Numero(_codsuc);
             sql += " AND codcon = 0" + Numero(_codcon);
 
@@ -411,6 +410,7 @@ namespace Sistema_PostVenta
                     if (!Convert.IsDBNull(registro["foncon2"])) _foncon2 = Convert.ToString(registro["foncon2"]);
                     if (!Convert.IsDBNull(registro["faxcon1"])) _faxcon1 = Convert.ToString(registro["faxcon1"]);
                     if (!Convert.IsDBNull(registro["coment"])) _coment = Convert.ToString(registro["coment"]);
+                    if (!Convert.IsDBNull(registro["correodte"])) _correodte = Convert.ToString(registro["correodte"]);
                     _isondatabase = true;
                     retorno = true;
                 }
