@@ -225,13 +225,13 @@ namespace Sistema_PostVenta
         {
             bool functionReturnValue = false;
             // Style 105 formats the date as dd-mm-yyyy with no time, e.g. 07-03-2024, so FechaSrv
-            // holds midnight of the server's day.
+            // holds midnight of the server's day; it is read in that order whatever the culture.
             string strSql = "SELECT     CONVERT(varchar, GETDATE(), 105) AS fecha_servidor";
             SqlDataReader conteo = _bd.obtenerDatos(strSql);
             if (conteo.Read())
             {
                 if (!Information.IsDBNull(conteo["fecha_servidor"]))
-                    MdlVariables.FechaSrv = Conversions.ToDate(conteo["fecha_servidor"]);
+                    MdlVariables.FechaSrv = DateTime.ParseExact(Conversions.ToString(conteo["fecha_servidor"]), "dd-MM-yyyy", CultureInfo.InvariantCulture);
                 functionReturnValue = true;
             }
             else

@@ -230,22 +230,22 @@ namespace Sistema_PostVenta
                 sql += " SET    empresa = '" + Escapar(empresa) + "'";
                 sql += "       ,dv = '" + Escapar(_dv) + "'";
                 sql += "       ,direccion = '" + Escapar(_direccion) + "'";
-                // Numeric columns go in without quotes, so an empty value leaves "region = ," and
-                // the UPDATE fails.
-                sql += "       ,region = " + Numero(_region);
+                // Numeric columns go in without quotes; as in the INSERT, the 0 prefix stands in
+                // for an empty value.
+                sql += "       ,region = 0" + Numero(_region);
                 sql += "       ,ciudad = '" + Escapar(_ciudad) + "'";
-                sql += "       ,comuna = " + Numero(_comuna);
+                sql += "       ,comuna = 0" + Numero(_comuna);
                 sql += "       ,fono = '" + Escapar(_fono) + "'";
                 sql += "       ,fax = '" + Escapar(_fax) + "'";
                 sql += "       ,email = '" + Escapar(_email) + "'";
                 sql += "       ,codigo_postal = '" + Escapar(_codigo_postal) + "'";
-                sql += "       ,codigo_actividad = " + Numero(_codigo_actividad);
+                sql += "       ,codigo_actividad = 0" + Numero(_codigo_actividad);
                 sql += "       ,nombre_rep = '" + Escapar(_nombre_rep) + "'";
-                sql += "       ,rut_rep = " + Numero(_rut_rep);
+                sql += "       ,rut_rep = 0" + Numero(_rut_rep);
                 sql += "       ,dv_rep = '" + Escapar(_dv_rep) + "'";
                 sql += "       ,giro = '" + Escapar(_giro) + "'";
                 sql += "       ,fecha_resol = '" + Escapar(_fecha_resol) + "'";
-                sql += "       ,numero_resol = " + Numero(_numero_resol);
+                sql += "       ,numero_resol = 0" + Numero(_numero_resol);
                 sql += "       ,observaciones = '" + Escapar(_observaciones) + "'";
                 // The rut in the WHERE is the key and is never updated.
                 sql += " WHERE  rut = " + Numero(_rut);
@@ -277,8 +277,7 @@ namespace Sistema_PostVenta
                 sql += "        ,'" + Escapar(_empresa) + "'";
                 sql += "       ,'" + Escapar(_direccion) + "'";
                 // Here the 0 prefix stands in for an empty value: an empty region is stored as 0
-                // and 13 as 013. codigo_actividad and rut_rep have no such prefix, so they still
-                // need a value.
+                // and 13 as 013.
                 sql += "       ,0" + Numero(_region);
                 sql += "       ,'" + Escapar(_ciudad) + "'";
                 sql += "       ,0" + Numero(_comuna);
@@ -286,9 +285,9 @@ namespace Sistema_PostVenta
                 sql += "       ,'" + Escapar(_fax) + "'";
                 sql += "       ,'" + Escapar(_email) + "'";
                 sql += "       ,'" + Escapar(_codigo_postal) + "'";
-                sql += "       ," + Numero(_codigo_actividad);
+                sql += "       ,0" + Numero(_codigo_actividad);
                 sql += "       ,'" + Escapar(_nombre_rep) + "'";
-                sql += "       ," + Numero(_rut_rep);
+                sql += "       ,0" + Numero(_rut_rep);
                 sql += "       ,'" + Escapar(_dv_rep) + "'";
                 sql += "       ,'" + Escapar(_giro) + "'";
                 sql += "       ,'" + Escapar(_fecha_resol) + "'";
@@ -317,9 +316,8 @@ namespace Sistema_PostVenta
                 retorno = true;
             }
 
-            // The flag is set to true even after a delete, so a later Grabar runs UPDATE on a row
-            // that no longer exists.
-            _isondatabase = true;
+            // After a delete the row is gone, so a later Grabar inserts it again.
+            _isondatabase = false;
             return retorno;
         }
 
@@ -327,21 +325,21 @@ namespace Sistema_PostVenta
         public bool Fecha_Server()
         {
             bool retorno = false;
+            SqlDataReader Registro = null;
 
             try
             {
                 string sSQL;
 
-                // Style 105 gives dd-mm-yyyy, for example 25-03-2024; Convert.ToDateTime parses
-                // that with the client's culture.
+                // Style 105 gives dd-mm-yyyy, for example 25-03-2024, read in that same order
+                // whatever the client's culture.
                 sSQL = "SELECT     CONVERT(varchar, GETDATE(), 105) AS fecha_servidor";
 
-                SqlDataReader Registro;
                 Registro = _bd.obtenerDatos(sSQL);
                 // Any error is swallowed and the method returns false, leaving FechaSrv unchanged.
                 if (Registro.Read() == true)
                 {
-                    if (!Convert.IsDBNull(Registro["fecha_servidor"])) MdlVariables.FechaSrv = Convert.ToDateTime(Registro["fecha_servidor"]);
+                    if (!Convert.IsDBNull(Registro["fecha_servidor"])) MdlVariables.FechaSrv = DateTime.ParseExact(Convert.ToString(Registro["fecha_servidor"]), "dd-MM-yyyy", CultureInfo.InvariantCulture);
                     retorno = true;
                 }
                 else
@@ -352,6 +350,7 @@ namespace Sistema_PostVenta
             }
             catch
             {
+                if (Registro != null) Registro.Close();
             }
 
             return retorno;
