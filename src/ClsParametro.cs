@@ -151,7 +151,7 @@ namespace Sistema_PostVenta
                 string strSql = " SELECT version, Smtp_servidor, Smtp_puerto, Smtp_usuario, Smtp_clave";
                 // The clear-text password is returned under the alias clave, alongside the
                 // encrypted Smtp_clave column.
-                strSql += ",convert(VARCHAR,DECRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER',smtp_clave)) as clave";
+                strSql += ",convert(VARCHAR(max),DECRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER',smtp_clave)) as clave";
                 strSql += " From [PELDAREX].[dbo].[Parametros]";
                 conteo = _bd.obtenerDatos(strSql);
                 // Only the first row is used. If no row comes back, the fields keep their previous

@@ -90,7 +90,9 @@ def translate(sql, current):
         text = re.sub(r'\bsys\.databases\b', 'temp.sys_databases', text, flags=re.I)
         text = re.sub(r'\bDELETE\s+(?!FROM\b)', 'DELETE FROM ', text, flags=re.I)
         text = re.sub(r'(?<![\w.@])(\d+(?:\.\d+)?)(?=[A-Za-z_])', r'\1 ', text)
-        text = re.sub(r'\bCONVERT\s*\(\s*(\w+)\s*(?:\(\s*(?:\d+|max)\s*\))?\s*,', r"CONVERT_SQL('\1',", text, flags=re.I)
+        # A character type without a length is 30 long in CONVERT, as on SQL Server.
+        text = re.sub(r'\bCONVERT\s*\(\s*(\w+)\s*(?:\(\s*(\d+|max)\s*\))?\s*,',
+                      lambda m: "CONVERT_SQL('%s %s'," % (m.group(1), m.group(2) or 30), text, flags=re.I)
         text = re.sub(r'\bISNULL\s*\(', 'IFNULL(', text, flags=re.I)
         out.append(text)
     return ''.join(out)
@@ -120,7 +122,8 @@ def iso(value):
 
 
 def fn_convert(kind, value, style=None):
-    kind = kind.lower()
+    kind, size = kind.lower().split()
+    size = None if size == 'max' else int(size)
     if value is None:
         return None
     if kind in ('datetime', 'date', 'smalldatetime', 'datetime2'):
@@ -130,12 +133,12 @@ def fn_convert(kind, value, style=None):
     if kind in ('float', 'real', 'decimal', 'numeric', 'money'):
         return float(value)
     if isinstance(value, bytes):
-        return value.decode('utf-8', 'replace')
+        return value[:size].decode('utf-8', 'replace')
     if style is not None and isinstance(value, str) and re.match(r'^\d{4}-\d{2}-\d{2}', value):
         formats = {103: '%d/%m/%Y', 104: '%d.%m.%Y', 105: '%d-%m-%Y', 112: '%Y%m%d', 108: '%H:%M:%S', 120: '%Y-%m-%d %H:%M:%S'}
         if int(style) in formats:
-            return parse_date(value).strftime(formats[int(style)])
-    return str(value)
+            return parse_date(value).strftime(formats[int(style)])[:size]
+    return str(value)[:size]
 
 
 def keystream(key, n):
