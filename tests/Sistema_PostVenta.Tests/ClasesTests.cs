@@ -18,15 +18,17 @@ public class ClsContactosTests
         c.nomcon = "Ana O'Neil";
         c.emacon = "ana@x.cl";
         c.dircon = "Calle 1";
+        c.correodte = "dte@x.cl";
         Assert.True(c.Grabar());
         c.nomcon = "Ana Perez";
+        c.dircon = "Calle 2";
         c.Grabar();
         Assert.Equal(1, Convert.ToInt32(Servidores.Valor("SELECT COUNT(*) FROM conContactos WHERE rutcte = 101")));
 
         var leido = Contacto("101", "1", "1");
         Assert.True(leido.Leer());
         Assert.Equal("Ana Perez", leido.nomcon);
-        Assert.Equal("Calle 1", leido.dircon);
+        Assert.Equal("Calle 2", leido.dircon);
         Assert.True(Contacto("101", "1", "1").Leer(1));
         Assert.False(Contacto("101", "1", "9").Leer(1));
         var uno = Contacto("101", "1", "1");
@@ -35,6 +37,8 @@ public class ClsContactosTests
         var once = Contacto("101", "1", "1");
         Assert.True(once.LeerContacto11());
         Assert.Equal("Ana Perez", once.nomcon);
+        once.Grabar();
+        Assert.Equal("dte@x.cl", Servidores.Valor("SELECT correodte FROM conContactos WHERE rutcte = 101"));
 
         string rut = "101", suc = "1";
         DataTable tabla = Contacto(null, null, null).Leer(ref rut, ref suc);
@@ -49,6 +53,7 @@ public class ClsContactosTests
         var c = Contacto("102", "2", "1");
         c.nomcon = "Luis";
         c.Grabar();
+        Contacto("102", "2", "2").Grabar();
         var leido = Contacto("102", "2", "1");
         leido.Leer(1);
         leido.foncon1 = "555";
@@ -57,8 +62,9 @@ public class ClsContactosTests
         otra.LeerUno();
         Assert.Equal("555", otra.foncon1);
 
-        Assert.True(Contacto("102", "2", null).Borrar());
+        Assert.True(Contacto("102", "2", "1").Borrar());
         Assert.False(Contacto("102", "2", "1").LeerUno());
+        Assert.True(Contacto("102", "2", "2").LeerUno());
     }
 
     [Fact]
@@ -98,6 +104,18 @@ public class EmpresasTests
         Assert.True(leida.Borrar());
         Assert.False(new Empresas(MdlVariables.StrCon) { rut = "76000111" }.Leer());
         Assert.False(new Empresas(MdlVariables.StrCon) { rut = "76000111" }.Borrar());
+        leida.Grabar();
+        Assert.True(new Empresas(MdlVariables.StrCon) { rut = "76000111" }.Leer());
+    }
+
+    [Fact]
+    public void GrabarSinLosDatosNumericosOpcionales()
+    {
+        var e = new Empresas(MdlVariables.StrCon) { rut = "76000222", dv = "1", empresa = "SIN DATOS" };
+        Assert.True(e.Grabar());
+        e.empresa = "SIN DATOS 2";
+        e.Grabar();
+        Assert.Equal("SIN DATOS 2", Servidores.Valor("SELECT empresa FROM PELDAREX.dbo.Empresas WHERE rut = 76000222"));
     }
 
     [Fact]
@@ -127,14 +145,14 @@ public class ParametrosTests
     [Fact]
     public void ClsParametroGuardaLaClaveCifradaYLaDevuelveEnClaro()
     {
-        var p = new ClsParametro(MdlVariables.StrCon) { SmtpServidor = "smtp.x.cl", Smtpuerto = "587", Smtpusuario = "avisos", Smtpclave = "s3cr'eto" };
+        var p = new ClsParametro(MdlVariables.StrCon) { SmtpServidor = "smtp.x.cl", Smtpuerto = "587", Smtpusuario = "avisos", Smtpclave = "s3cr'eto-de-mas-de-treinta-caracteres" };
         Assert.True(p.Grabar());
         var blob = (byte[])Servidores.Valor("SELECT smtp_clave FROM PELDAREX.dbo.Parametros");
         Assert.DoesNotContain("s3cr", System.Text.Encoding.UTF8.GetString(blob));
 
         var leido = new ClsParametro(MdlVariables.StrCon);
         Assert.True(leido.Leer());
-        Assert.Equal("s3cr'eto", leido.Smtpclave);
+        Assert.Equal("s3cr'eto-de-mas-de-treinta-caracteres", leido.Smtpclave);
         Assert.Equal("587", leido.Smtpuerto);
         Assert.Equal("1.0", leido.version);
 
