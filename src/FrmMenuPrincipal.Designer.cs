@@ -72,7 +72,7 @@ namespace Sistema_PostVenta
 				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar combo" + ex.Message), Name + " " + ex.StackTrace.ToString(), true, MessageBoxIcon.Exclamation, "Alerta", true);
 			}
 
-			cmbOrigen.SelectedValue = 0;
+			miCombo.SelectedValue = 0;
 		}
 
 		public bool GridAExcel(DataGridView migrid)
@@ -243,8 +243,9 @@ namespace Sistema_PostVenta
 				foreach (DataRow dr in dt.Rows)
 					dgvCasosGestion.Rows.Add(dr.ItemArray);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar casos" + ex.Message), Name + " " + ex.StackTrace.ToString(), true, MessageBoxIcon.Exclamation, "Alerta", true);
 			}
 		}
 
@@ -301,8 +302,8 @@ namespace Sistema_PostVenta
 				txtGestionDigVer.PerformButtonCustomClick();
 				e.Handled = true;
 			}
-
-			txtGestionDigVer.Text = "";
+			else
+				txtGestionDigVer.Text = "";
 		}
 
 		private void txtGestionDigver_ButtonCustomClick( object sender, EventArgs e )
@@ -336,6 +337,7 @@ namespace Sistema_PostVenta
 		private void BtnGestionExportar_Click( object sender, EventArgs e )
 		{
 			GridAExcel( dgvCasosGestion );
+			lblgeneraExcel.Visible = false;
 		}
 
 		private void rbChecked( global::DevComponents.DotNetBar.Controls.CheckBoxX sender, EventArgs e )
