@@ -49,8 +49,7 @@ namespace Sistema_PostVenta
         {
             get
             {
-                string Archivo_Config_ProxyRet = m_Ini_Proxy;
-                return Archivo_Config_ProxyRet;
+                return m_Ini_Proxy;
             }
 
             set
@@ -63,8 +62,7 @@ namespace Sistema_PostVenta
         {
             get
             {
-                string Archivo_Config_ProxyRet = m_Ini_Proxy;
-                return Archivo_Config_ProxyRet;
+                return m_Ini_Proxy;
             }
 
             set
@@ -82,8 +80,6 @@ namespace Sistema_PostVenta
         public string LeeIni(string Seccion, string Llave, string PorDefault = "")
         {
             string LeeIniRet = default;
-            long res;
-
             // buffer para recuperar los datos del archivo ini
             string buffer = new string(' ', 255);
 
@@ -91,7 +87,7 @@ namespace Sistema_PostVenta
             string StrDefault = "";
             // The buffer holds 255 characters, so longer values come back cut off. An empty
             // default means a missing key and an empty key both reach the PorDefault check below.
-            res = GetPrivateProfileStringKey(ref Seccion, ref Llave, ref StrDefault, ref buffer, Strings.Len(buffer), ref m_Ini);
+            GetPrivateProfileStringKey(ref Seccion, ref Llave, ref StrDefault, ref buffer, Strings.Len(buffer), ref m_Ini);
             // The API ends the value with nulls. Dropping one character here and turning the rest
             // into spaces leaves only padding for Trim to remove. For example, "abc" comes back as
             // "abc" plus nulls and becomes "abc".
@@ -120,21 +116,14 @@ namespace Sistema_PostVenta
         /// <param name="Valor">valor a grabar en la llave</param>
         public void GrabaIni(string Seccion, string Llave, string Valor)
         {
-            long res;
-            {
-                var withBlock = this;
-                // The return value is kept but never checked, so a failed write, such as a
-                // read-only file or a bad path, passes silently. Writing to a file that does not
-                // exist creates it.
-                res = WritePrivateProfileString(ref Seccion, ref Llave, ref Valor, ref withBlock.m_Ini);
-            }
+            // The return value is not checked, so a failed write, such as a read-only file or a
+            // bad path, passes silently. Writing to a file that does not exist creates it.
+            WritePrivateProfileString(ref Seccion, ref Llave, ref Valor, ref m_Ini);
         }
 
         public string LeeIniProxy(string Seccion, string Llave, string PorDefault = "")
         {
             string LeeIniProxyRet = default;
-            long res;
-
             // buffer para recuperar los datos del archivo ini
             string buffer = new string(' ', 255);
 
@@ -142,7 +131,7 @@ namespace Sistema_PostVenta
             string StrDefault = "";
             // Same read as LeeIni, with the same 255-character limit and empty-to-default rule,
             // but against the second file.
-            res = GetPrivateProfileStringKey(ref Seccion, ref Llave, ref StrDefault, ref buffer, Strings.Len(buffer), ref m_Ini_Proxy);
+            GetPrivateProfileStringKey(ref Seccion, ref Llave, ref StrDefault, ref buffer, Strings.Len(buffer), ref m_Ini_Proxy);
             if (Strings.InStr(buffer, "\0", CompareMethod.Binary) != 0)
             {
                 // remueve caracteres nulos
@@ -162,15 +151,13 @@ namespace Sistema_PostVenta
         public string LeeIniPeldarex(string Seccion, string Llave, string PorDefault = "")
         {
             string LeeIniPeldarexRet = default;
-            long res;
-
             // buffer para recuperar los datos del archivo ini
             string buffer = new string(' ', 255);
 
             // obtiene la cadena
             string StrDefault = "";
             // Reads the same second file as LeeIniProxy. The two differ only in name.
-            res = GetPrivateProfileStringKey(ref Seccion, ref Llave, ref StrDefault, ref buffer, Strings.Len(buffer), ref m_Ini_Proxy);
+            GetPrivateProfileStringKey(ref Seccion, ref Llave, ref StrDefault, ref buffer, Strings.Len(buffer), ref m_Ini_Proxy);
             if (Strings.InStr(buffer, "\0", CompareMethod.Binary) != 0)
             {
                 // remueve caracteres nulos
