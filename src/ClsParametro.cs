@@ -112,7 +112,7 @@ namespace Sistema_PostVenta
         public bool Grabar()
         {
 
-            bool functionReturnValue = default;
+            bool retorno = default;
             try
             {
                 // The UPDATE has no WHERE clause, so every row in Parametros receives these
@@ -127,69 +127,68 @@ namespace Sistema_PostVenta
                 // passphrase or the clave column comes back NULL.
                 strSql = strSql + ", smtp_clave=ENCRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER','" + (_Smtpclave ?? "").Replace("'", "''") + "')";
                 _bd.EjecutarSQL(strSql);
-                functionReturnValue = true;
+                retorno = true;
             }
             catch (Exception ex)
             {
                 // Any failure, including a bad port or a database error, is swallowed and reported
                 // only through the false return value.
                 ProjectData.SetProjectError(ex);
-                functionReturnValue = false;
+                retorno = false;
                 ProjectData.ClearProjectError();
             }
 
-            return functionReturnValue;
+            return retorno;
         }
 
         // Method for Reading data from the database
         public bool Leer()
         {
-            bool functionReturnValue = false;
+            bool retorno = false;
             try
             {
-                SqlDataReader conteo;
+                SqlDataReader registro;
                 string strSql = " SELECT version, Smtp_servidor, Smtp_puerto, Smtp_usuario, Smtp_clave";
                 // The clear-text password is returned under the alias clave, alongside the
                 // encrypted Smtp_clave column.
                 strSql += ",convert(VARCHAR(max),DECRYPTBYPASSPHRASE('PASSPHRASE_PLACEHOLDER',smtp_clave)) as clave";
                 strSql += " From [PELDAREX].[dbo].[Parametros]";
-                conteo = _bd.obtenerDatos(strSql);
+                registro = _bd.obtenerDatos(strSql);
                 // Only the first row is used. If no row comes back, the fields keep their previous
                 // values and the method returns false.
-                if (conteo.Read())
+                if (registro.Read())
                 {
-                    if (!Information.IsDBNull(conteo["Smtp_servidor"]))
-                        _SmtpServidor = conteo["Smtp_servidor"].ToString();
-                    if (!Information.IsDBNull(conteo["Smtp_puerto"]))
-                        _SmtpPuerto = conteo["Smtp_puerto"].ToString();
-                    if (!Information.IsDBNull(conteo["Smtp_usuario"]))
-                        _SmtpUsuario = conteo["Smtp_usuario"].ToString();
+                    if (!Information.IsDBNull(registro["Smtp_servidor"]))
+                        _SmtpServidor = registro["Smtp_servidor"].ToString();
+                    if (!Information.IsDBNull(registro["Smtp_puerto"]))
+                        _SmtpPuerto = registro["Smtp_puerto"].ToString();
+                    if (!Information.IsDBNull(registro["Smtp_usuario"]))
+                        _SmtpUsuario = registro["Smtp_usuario"].ToString();
                     // The null check is on the encrypted column, but the value is taken from the
                     // decrypted alias, so a failed decryption gives an empty string rather than
                     // skipping the field.
-                    if (!Information.IsDBNull(conteo["Smtp_clave"]))
-                        _Smtpclave = conteo["clave"].ToString();
-                    if (!Information.IsDBNull(conteo["version"]))
-                        _version = conteo["version"].ToString();
-                    functionReturnValue = true;
+                    if (!Information.IsDBNull(registro["Smtp_clave"]))
+                        _Smtpclave = registro["clave"].ToString();
+                    if (!Information.IsDBNull(registro["version"]))
+                        _version = registro["version"].ToString();
+                    retorno = true;
                 }
 
 
                 // Close is skipped if reading throws, so the reader stays open after an error.
-                conteo.Close();
+                registro.Close();
             }
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var ex2 = ex;
-                functionReturnValue = false;
+                retorno = false;
                 // Unlike Grabar, a read failure is also shown to the user in a message box before
                 // false is returned.
-                Interaction.MsgBox(ex2.Message, MsgBoxStyle.OkOnly);
+                Interaction.MsgBox(ex.Message, MsgBoxStyle.OkOnly);
                 ProjectData.ClearProjectError();
             }
 
-            return functionReturnValue;
+            return retorno;
         }
         #endregion
     }

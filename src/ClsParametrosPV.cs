@@ -156,34 +156,34 @@ namespace Sistema_PostVenta
         // Method for Reading data from the database
         public bool Leer()
         {
-            bool functionReturnValue;
+            bool retorno;
             string strSql = " SELECT * FROM postventaParametros ";
-            SqlDataReader conteo = _bd.obtenerDatos(strSql);
+            SqlDataReader registro = _bd.obtenerDatos(strSql);
             // Only the first row counts. An empty table marks the record as absent, so the next
             // Grabar inserts instead of updating.
-            if (conteo.Read())
+            if (registro.Read())
             {
-                if (!Information.IsDBNull( conteo["version"]) ) 
-                    _version = Conversions.ToString(conteo["version"]);             
-                if (!Information.IsDBNull( conteo["año"]))
-                    _año = Conversions.ToString(conteo["año"]);
-                if (!Information.IsDBNull(conteo["apikeyJira"]))
-                    _apikeyJira = Conversions.ToString(conteo["apikeyJira"]);
+                if (!Information.IsDBNull( registro["version"]) ) 
+                    _version = Conversions.ToString(registro["version"]);             
+                if (!Information.IsDBNull( registro["año"]))
+                    _año = Conversions.ToString(registro["año"]);
+                if (!Information.IsDBNull(registro["apikeyJira"]))
+                    _apikeyJira = Conversions.ToString(registro["apikeyJira"]);
                 // Set even when every column is NULL, because a row exists to update.
                 _isondatabase = true;
-                functionReturnValue = true;
+                retorno = true;
             }
             else
             {
                 _isondatabase = false;
-                functionReturnValue = false;
+                retorno = false;
                 
             }
 
             // Exceptions are not caught here, unlike ClsParametro, so a query error reaches the
             // caller and the reader is left open.
-            conteo.Close();
-            return functionReturnValue;
+            registro.Close();
+            return retorno;
         }
 
         // Method for updating data in database
@@ -223,24 +223,24 @@ namespace Sistema_PostVenta
         // Method for Reading data from the database
         public bool Fecha_Server()
         {
-            bool functionReturnValue = false;
+            bool retorno = false;
             // Style 105 formats the date as dd-mm-yyyy with no time, e.g. 07-03-2024, so FechaSrv
             // holds midnight of the server's day; it is read in that order whatever the culture.
             string strSql = "SELECT     CONVERT(varchar, GETDATE(), 105) AS fecha_servidor";
-            SqlDataReader conteo = _bd.obtenerDatos(strSql);
-            if (conteo.Read())
+            SqlDataReader registro = _bd.obtenerDatos(strSql);
+            if (registro.Read())
             {
-                if (!Information.IsDBNull(conteo["fecha_servidor"]))
-                    MdlVariables.FechaSrv = DateTime.ParseExact(Conversions.ToString(conteo["fecha_servidor"]), "dd-MM-yyyy", CultureInfo.InvariantCulture);
-                functionReturnValue = true;
+                if (!Information.IsDBNull(registro["fecha_servidor"]))
+                    MdlVariables.FechaSrv = DateTime.ParseExact(Conversions.ToString(registro["fecha_servidor"]), "dd-MM-yyyy", CultureInfo.InvariantCulture);
+                retorno = true;
             }
             else
             {
-                functionReturnValue = false;
+                retorno = false;
             }
 
-            conteo.Close();
-            return functionReturnValue;
+            registro.Close();
+            return retorno;
         }
         #endregion
     }
