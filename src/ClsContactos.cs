@@ -249,7 +249,7 @@ namespace Sistema_PostVenta
                 // The date goes in as text in the current culture's short format, so the server
                 // has to read it in that same format, for example 25-03-2024 as opposed to
                 // 03/25/2024.
-                sql += "       ,fecmod = '" + System.DateTime.Today.ToShortDateString().ToString().Trim() + "'";
+                sql += "       ,fecmod = '" + System.DateTime.Today.ToShortDateString().Trim() + "'";
                 sql += " WHERE  codcon = " + Numero(_codcon);       
                 sql += " AND rutcte = " + Numero(_rutcte);
                 sql += " AND codsuc = " + Numero(_codsuc);
@@ -289,9 +289,9 @@ namespace Sistema_PostVenta
                 sql += "         ,'" + Escapar(_correodte) + "'";
                 // New rows record the logged-in user as both the creating and modifying user.
                 sql += "         ,'" + Escapar(MdlVariables.login_id) + "'";
-                sql += "         ,'" + System.DateTime.Today.ToShortDateString().ToString().Trim() + "'";
+                sql += "         ,'" + System.DateTime.Today.ToShortDateString().Trim() + "'";
                 sql += "         ,'" + Escapar(MdlVariables.login_id) + "'";
-                sql += "         ,'" + System.DateTime.Today.ToShortDateString().ToString().Trim() + "'";
+                sql += "         ,'" + System.DateTime.Today.ToShortDateString().Trim() + "'";
                 sql += " )";
             }
 
@@ -313,7 +313,7 @@ namespace Sistema_PostVenta
                 sql += "       ,emacon = '" + Escapar(_emacon) + "'";
                 sql += "       ,foncon1 = '" + Escapar(_foncon1) + "'";
                 sql += "       ,logmod = '" + MdlVariables.login_id + "'";
-                sql += "       ,fecmod = '" + System.DateTime.Today.ToShortDateString().ToString().Trim() + "'";
+                sql += "       ,fecmod = '" + System.DateTime.Today.ToShortDateString().Trim() + "'";
                 sql += " WHERE  codcon = " + Numero(_codcon);
                 sql += " AND rutcte = " + Numero(_rutcte);
                 sql += " AND codsuc = " + Numero(_codsuc);
