@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
@@ -35,15 +34,14 @@ namespace Sistema_PostVenta
 					var adap = new SqlDataAdapter(cSQL, cnn);
 					var Tb1 = new DataTable("Tabla");
 					adap.Fill(Tb1);
-					var withBlock = miCombo;
-					withBlock.DataSource = Tb1;
-					withBlock.DisplayMember = "descripcion";
-					withBlock.ValueMember = "cod";
+					miCombo.DataSource = Tb1;
+					miCombo.DisplayMember = "descripcion";
+					miCombo.ValueMember = "cod";
 				}
 			}
 			catch (Exception ex)
 			{
-				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar combo" + ex.Message), Name + " " + ex.StackTrace.ToString(), true, MessageBoxIcon.Exclamation, "Alerta", true);
+				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar combo" + ex.Message), Name + " " + ex.StackTrace, true, MessageBoxIcon.Exclamation, "Alerta", true);
 			}
 		}
 
@@ -61,15 +59,14 @@ namespace Sistema_PostVenta
 					var adap = new SqlDataAdapter(cSQL, cnn);
 					var Tb1 = new DataTable("Tabla");
 					adap.Fill(Tb1);
-					var withBlock = miCombo;
-					withBlock.DataSource = Tb1;
-					withBlock.DisplayMember = "nomorigen";
-					withBlock.ValueMember = "codorigen";
+					miCombo.DataSource = Tb1;
+					miCombo.DisplayMember = "nomorigen";
+					miCombo.ValueMember = "codorigen";
 				}
 			}
 			catch (Exception ex)
 			{
-				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar combo" + ex.Message), Name + " " + ex.StackTrace.ToString(), true, MessageBoxIcon.Exclamation, "Alerta", true);
+				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar combo" + ex.Message), Name + " " + ex.StackTrace, true, MessageBoxIcon.Exclamation, "Alerta", true);
 			}
 
 			miCombo.SelectedValue = 0;
@@ -77,62 +74,55 @@ namespace Sistema_PostVenta
 
 		public bool GridAExcel(DataGridView migrid)
 		{
-			bool result;
-			string StIndicadores = "";
             Microsoft.Office.Interop.Excel.Application App_Excel;
-            bool Respuesta = true;
-			if (Respuesta == LblInfoCasoEmitidos.Visible)
+			if (LblInfoCasoEmitidos.Visible)
 			{
 				lblgeneraExcel.Text = "Generando Archivo Excel un Momento ... ";
 				lblgeneraExcel.Visible = true;
-				StIndicadores = LblInfoCasoEmitidos.Text;
 			}
 
 			Application.DoEvents();
-			App_Excel = (Microsoft.Office.Interop.Excel.Application)Interaction.CreateObject(Strings.Trim("excel.application"));
+			App_Excel = (Microsoft.Office.Interop.Excel.Application)Interaction.CreateObject("excel.application");
 			try
 			{
 				Microsoft.Office.Interop.Excel.Workbook oWB;
 				Microsoft.Office.Interop.Excel.Worksheet oSheet;
-				oWB = App_Excel.Workbooks.Add(RuntimeHelpers.GetObjectValue(Missing.Value));
-				oSheet = (Microsoft.Office.Interop.Excel.Worksheet)oWB.Worksheets.Add(RuntimeHelpers.GetObjectValue(Missing.Value), RuntimeHelpers.GetObjectValue(Missing.Value), RuntimeHelpers.GetObjectValue(Missing.Value), RuntimeHelpers.GetObjectValue(Missing.Value));
+				oWB = App_Excel.Workbooks.Add(Missing.Value);
+				oSheet = (Microsoft.Office.Interop.Excel.Worksheet)oWB.Worksheets.Add(Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
 				// Export titles.
 				int iCol = migrid.ColumnCount;
-				int ifil = migrid.RowCount;
 
 
 				// Encabezados
 
-				foreach (DataGridViewColumn X1 in migrid.Columns)
+				foreach (DataGridViewColumn columna in migrid.Columns)
 				{
 					Application.DoEvents();
-					if (X1.Visible)
+					if (columna.Visible)
 					{
-						int Dix1 = X1.DisplayIndex;
-						oSheet.Cells[1, Dix1 + 1] = migrid.Columns[X1.Index].HeaderText.ToUpper();
+						oSheet.Cells[1, columna.DisplayIndex + 1] = columna.HeaderText.ToUpper();
 					}
 				}
 
 				// Columnas
 
-				foreach (DataGridViewRow X1 in migrid.Rows)
+				foreach (DataGridViewRow fila in migrid.Rows)
 				{
 					for (int jj = 0; jj <= iCol - 1; jj++)
 					{
 						Application.DoEvents();
 						if (migrid.Columns[jj].Visible == true)
 						{
-							int DDix = migrid.Columns[jj].DisplayIndex;
-							oSheet.Cells[X1.Index + 2, DDix + 1] = RuntimeHelpers.GetObjectValue(migrid.Rows[X1.Index].Cells[jj].Value);
+							oSheet.Cells[fila.Index + 2, migrid.Columns[jj].DisplayIndex + 1] = fila.Cells[jj].Value;
 						}
 					}
 				}
 
 				// Apariencia de planilla
 
-				NewLateBinding.LateSetComplex(NewLateBinding.LateGet(oSheet.Rows[1, RuntimeHelpers.GetObjectValue(Missing.Value)], null, "Font", new object[] {  }, null, null, null), null, "Bold", new object[] { 1 }, null, null, true, true);
-				NewLateBinding.LateSetComplex(oSheet.Rows[1, RuntimeHelpers.GetObjectValue(Missing.Value)], null, "HorizontalAlignment", new object[] { Microsoft.Office.Interop.Excel.Constants.xlLeft }, null, null, true, true);
+				NewLateBinding.LateSetComplex(NewLateBinding.LateGet(oSheet.Rows[1, Missing.Value], null, "Font", new object[] {  }, null, null, null), null, "Bold", new object[] { 1 }, null, null, true, true);
+				NewLateBinding.LateSetComplex(oSheet.Rows[1, Missing.Value], null, "HorizontalAlignment", new object[] { Microsoft.Office.Interop.Excel.Constants.xlLeft }, null, null, true, true);
 				oSheet.Columns.AutoFit();
 				App_Excel.Application.Visible = true;
 
@@ -146,11 +136,7 @@ namespace Sistema_PostVenta
 			catch (Exception ex)
 			{
 				Interaction.MsgBox(ex.Message, MsgBoxStyle.Critical | MsgBoxStyle.OkOnly, "Error al exportar a Excel");
-				result = false;
-				return result;
-			}
-			finally
-			{
+				return false;
 			}
 
 			return true;
@@ -164,29 +150,25 @@ namespace Sistema_PostVenta
 
 		private void CheckBoxCasosActual_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)
-				))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
             }
 
         private void CheckBoxCasosMesAnterior_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)
-				))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
             }
 
         private void CheckBoxCasosHoy_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)
-				))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
             }
 
         private void CheckBoxCasosTodas_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)
-				))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
             }
 
@@ -194,12 +176,10 @@ namespace Sistema_PostVenta
 		{
 			if (e.Button == MouseButtons.Right)
 			{
-				{ var withBlock = dgvCasosEmitidos;
-					DataGridView.HitTestInfo hit = withBlock.HitTest(e.X, e.Y);
-					if (hit.Type == DataGridViewHitTestType.Cell)
-					{
-						withBlock.CurrentCell = withBlock.Rows[hit.RowIndex].Cells[hit.ColumnIndex];
-					}
+				DataGridView.HitTestInfo hit = dgvCasosEmitidos.HitTest(e.X, e.Y);
+				if (hit.Type == DataGridViewHitTestType.Cell)
+				{
+					dgvCasosEmitidos.CurrentCell = dgvCasosEmitidos.Rows[hit.RowIndex].Cells[hit.ColumnIndex];
 				}
 			}
 		}
@@ -238,14 +218,14 @@ namespace Sistema_PostVenta
 			{
 				BD Casos = new BD(MdlVariables.StrCon);
 				DataTable dt = new DataTable();
-				dt.Load((IDataReader)Casos.obtenerDatos(string.Format("Exec sp_postVentaSelGestion '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}'", EscaparSql(miFiltro["fecIni"]), EscaparSql(miFiltro["FecFin"]), EscaparSql(miFiltro["rut"]), EscaparSql(miFiltro["prioridad"]), EscaparSql(miFiltro["estado"]), EscaparSql(miFiltro["responsable"]), EscaparSql(miFiltro["origen"]), EscaparSql(miFiltro["numCaso"]))));
+				dt.Load(Casos.obtenerDatos(string.Format("Exec sp_postVentaSelGestion '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}'", EscaparSql(miFiltro["fecIni"]), EscaparSql(miFiltro["FecFin"]), EscaparSql(miFiltro["rut"]), EscaparSql(miFiltro["prioridad"]), EscaparSql(miFiltro["estado"]), EscaparSql(miFiltro["responsable"]), EscaparSql(miFiltro["origen"]), EscaparSql(miFiltro["numCaso"]))));
 				dgvCasosGestion.Rows.Clear();
 				foreach (DataRow dr in dt.Rows)
 					dgvCasosGestion.Rows.Add(dr.ItemArray);
 			}
 			catch (Exception ex)
 			{
-				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar casos" + ex.Message), Name + " " + ex.StackTrace.ToString(), true, MessageBoxIcon.Exclamation, "Alerta", true);
+				MdlVariables.Log(MdlVariables.dirdellog, string.Format("ERROR – ‘{0}’", "al cargar casos" + ex.Message), Name + " " + ex.StackTrace, true, MessageBoxIcon.Exclamation, "Alerta", true);
 			}
 		}
 
@@ -260,39 +240,38 @@ namespace Sistema_PostVenta
 			}
 			else
 			{
-				bool Respuesta = true;
-				if (Respuesta == rbGestionActual.Checked)
+				if (rbGestionActual.Checked)
 				{
 					FechaInicio = new DateTime(DateAndTime.Now.Year, DateAndTime.Now.Month, 1, 0, 0, 0);
 					FechaTermino = new DateTime(DateAndTime.Now.Year, DateAndTime.Now.Month, DateTime.DaysInMonth(DateAndTime.Now.Year, DateAndTime.Now.Month), 23, 59, 59);
 				}
-				else if (Respuesta == rbGestionAnterior.Checked)
+				else if (rbGestionAnterior.Checked)
 				{
 					DateTime mesAnterior = DateAndTime.Now.AddMonths(-1);
 					FechaInicio = new DateTime(mesAnterior.Year, mesAnterior.Month, 1, 0, 0, 0);
 					FechaTermino = new DateTime(mesAnterior.Year, mesAnterior.Month, DateTime.DaysInMonth(mesAnterior.Year, mesAnterior.Month), 23, 59, 59);
 				}
-				else if (Respuesta == rbGestionHoy.Checked)
+				else if (rbGestionHoy.Checked)
 				{
 					FechaInicio = DateTime.Now;
 					FechaTermino = DateTime.Now;
 				}
-				else if (Respuesta == rbGestionTodas.Checked)
+				else if (rbGestionTodas.Checked)
 				{
 					FechaInicio = new DateTime(DateAndTime.Now.Year, 1, 1, 0, 0, 0);
 					FechaTermino = new DateTime(DateAndTime.Now.Year, 12, 31, 23, 59, 59);
 				}
 			}
 
-			filtro2["fecIni"] = FechaInicio.ToShortDateString();
-			filtro2["FecFin"] = Conversions.ToString(FechaTermino);
-			filtro2["rut"] = Conversions.ToString(Interaction.IIf(Operators.CompareString(txtGestionRUT.Text.Trim(), "", false) != 0, txtGestionRUT.Text, 0));
-			filtro2["prioridad"] = Conversions.ToString(cmbGestionPrioridad.SelectedIndex);
-			filtro2["estado"] = Conversions.ToString(cmbGestionEstado.SelectedIndex);
-			filtro2["responsable"] = Conversions.ToString(cmbGestionResponsable.SelectedValue);
-			filtro2["origen"] = Conversions.ToString(cmbGestionOrigen.SelectedValue);
-			filtro2["numCaso"] = Conversions.ToString(Interaction.IIf(Operators.CompareString(txtGestionNumCaso.Text.Trim(), "", false) != 0, txtGestionNumCaso.Text, 0));
-			CargarDgvCasosGestion(filtro2);
+			filtroGestion["fecIni"] = FechaInicio.ToShortDateString();
+			filtroGestion["FecFin"] = Conversions.ToString(FechaTermino);
+			filtroGestion["rut"] = txtGestionRUT.Text.Trim() != "" ? txtGestionRUT.Text : "0";
+			filtroGestion["prioridad"] = Conversions.ToString(cmbGestionPrioridad.SelectedIndex);
+			filtroGestion["estado"] = Conversions.ToString(cmbGestionEstado.SelectedIndex);
+			filtroGestion["responsable"] = Conversions.ToString(cmbGestionResponsable.SelectedValue);
+			filtroGestion["origen"] = Conversions.ToString(cmbGestionOrigen.SelectedValue);
+			filtroGestion["numCaso"] = txtGestionNumCaso.Text.Trim() != "" ? txtGestionNumCaso.Text : "0";
+			CargarDgvCasosGestion(filtroGestion);
 		}
 
 		private void txtGestionRUT_KeyUp( object sender, KeyEventArgs e )
@@ -306,11 +285,11 @@ namespace Sistema_PostVenta
 				txtGestionDigVer.Text = "";
 		}
 
-		private void txtGestionDigver_ButtonCustomClick( object sender, EventArgs e )
+		private void txtGestionDigVer_ButtonCustomClick( object sender, EventArgs e )
 		{
 			if (!server_ok())
 				return;
-			MdlVariables.codigocte = Conversions.ToString(0);
+			MdlVariables.codigocte = "0";
 			My.MyProject.Forms.AyuClientes.ShowDialog();
 			if (!(Conversions.ToDouble(MdlVariables.codigocte) == 0d))
 			{
@@ -384,7 +363,7 @@ namespace Sistema_PostVenta
 
         private void cargaDatos_Caso()
 		{
-			if (Operators.CompareString(txtNumCaso.Text.Trim(), "", false) != 0)
+			if (txtNumCaso.Text.Trim() != "")
 			{
 				unCaso.numcaso = txtNumCaso.Text.Trim();
 				if (unCaso.LeerCaso())
@@ -408,19 +387,19 @@ namespace Sistema_PostVenta
 
 		private void CheckBoxCasosAñoActual_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
 		}
 
 		private void chbAñoAnterior_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
 		}
 
 		private void chkCasosRango_CheckedChanged( object sender, EventArgs e )
 		{
-			if (Conversions.ToBoolean(NewLateBinding.LateGet(sender, null, "checked", new object[] {  }, null, null, null)))
+			if (((global::DevComponents.DotNetBar.Controls.CheckBoxX)sender).Checked)
 				btnFiltrarCasos.PerformClick();
 		}
 
@@ -428,15 +407,15 @@ namespace Sistema_PostVenta
 		{
 			string cone = MdlVariables.StrCon.Replace("Timeout=60", "Timeout=300");
 
-            System.Data.SqlClient.SqlConnection sql;
+            System.Data.SqlClient.SqlConnection cnn;
 
             string cSQL;
 
             System.Data.DataSet result = new System.Data.DataSet();
 
-            System.Data.SqlClient.SqlDataAdapter da = new System.Data.SqlClient.SqlDataAdapter();
+            System.Data.SqlClient.SqlDataAdapter da;
 
-            sql = new System.Data.SqlClient.SqlConnection(cone);
+            cnn = new System.Data.SqlClient.SqlConnection(cone);
 
 			cSQL = "  sp_postventa_grillaCasosEmitidos ";
 			cSQL = cSQL + " '" + EscaparSql(filtro["fecIni"]) + "'";
@@ -452,7 +431,7 @@ namespace Sistema_PostVenta
 			cSQL = cSQL + ", '" + EscaparSql(filtro["supervisor"]) + "'";
 			cSQL = cSQL + ", '" + EscaparSql(filtro["operador"]) + "'";
 
-			da = new System.Data.SqlClient.SqlDataAdapter(cSQL, sql);
+			da = new System.Data.SqlClient.SqlDataAdapter(cSQL, cnn);
 			da.SelectCommand.CommandTimeout = 300;
 			da.Fill(result, "TablaConsultada");
 			return result;

@@ -14,7 +14,7 @@ namespace Sistema_PostVenta
     public partial class FrmMenuPrincipal
     {
         // Filtro de la pestaña de casos en gestion.
-        private Dictionary<string, string> filtro2 = new Dictionary<string, string>();
+        private Dictionary<string, string> filtroGestion = new Dictionary<string, string>();
         private ClsCasos unCaso;
 
         internal Panel PanelSuperior;
@@ -196,7 +196,7 @@ namespace Sistema_PostVenta
             BtnGestionExportar.Click += BtnGestionExportar_Click;
             txtGestionRUT.KeyUp += txtGestionRUT_KeyUp;
             txtGestionRUT.MouseLeave += txtGestionRUT_MouseLeave;
-            txtGestionDigVer.ButtonCustomClick += txtGestionDigver_ButtonCustomClick;
+            txtGestionDigVer.ButtonCustomClick += txtGestionDigVer_ButtonCustomClick;
             ResumeLayout(false);
         }
 
